@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class MaterialOnQuality : BaseUpdateOnQuality {
+
+	public Material[] materialPerQuality;
+
+	override public void UpdateData()
+	{
+		base.UpdateData();
+		// The quality level indexes the array, so it needs one material per level.
+		var position = (int)lastQualityUsed;
+		renderer.material = materialPerQuality[position];
+	}
+}
