@@ -41,11 +41,10 @@ public class ActionOnTouch : MonoBehaviour
 						)
 					{
 						touchInside = true;
-						// The tracked finger is cleared only when the release lands on the
-						// collider, so a release elsewhere leaves touchId set to that finger.
-						touchId = -1;
 						ExecuteAction();
 					}
+					// The tracked finger is cleared on every release, inside the collider or not.
+					touchId = -1;
 					
 					OnTouchEnded(new Vector3(touch.position.x, touch.position.y), touch.fingerId, touchInside);
 				}

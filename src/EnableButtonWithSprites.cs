@@ -10,16 +10,12 @@ public class EnableButtonWithSprites : BaseEnableButton
 
 	protected override void OnAwake ()
     {
-        // Call base to initialize default stuff
-        base.OnAwake();
-
-        // Get sprites
+        // Get sprites first: BaseEnableButton.OnAwake calls UpdateState, which uses them.
         enableSprite = transform.Find("Enabled");
         disableSprite = transform.Find("Disabled");
 
-        // BaseEnableButton.OnAwake already called UpdateState before the children were found; this
-        // call is the one that works.
-        UpdateState();
+        // Call base to initialize default stuff
+        base.OnAwake();
 	}
 
     /// <summary>

@@ -3,10 +3,11 @@ using UnityEngine;
 public class GodModeOnTouch : ActionOnTouch 
 {
 	/// <summary>
-	/// Only calls the empty base action.
+	/// Toggles GameManager.GodMode, which LevelSelectionMenu reads.
 	/// </summary>
 	public override void ExecuteAction ()
 	{
 		base.ExecuteAction ();
+		Singleton<GameManager>.Instance.GodMode = !Singleton<GameManager>.Instance.GodMode;
 	}
 }

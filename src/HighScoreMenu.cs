@@ -16,7 +16,8 @@ public class HighScoreMenu : BaseMenu
 
     void OnEnable()
     {
-        // Always reopens on the first level's table; currentLevel is not reset here.
+        // Always reopens on the first level's table, and paging starts from it.
+        currentLevel = 0;
         ShowHighScores(0);
     }
 

@@ -73,12 +73,12 @@ public class KillableEnemy : LevelElement
 		{
 			transform.position = initialPos;
 			transform.rotation = initialRot;
-			// Patrol resumes from positions[0] to [1]; lastDestiny stays 0 here while Start sets
-			// it to 1.
-			lastDestiny = 0;
+			// Patrol resumes from positions[0] to [1], as Start sets it, with the collider that
+			// die() turned off back on.
+			lastDestiny = 1;
 			alive = true;
 			anim.SetBool("dead",!alive);
-			colliderExternal.enabled = false;
+			colliderExternal.enabled = true;
 
 			StartCoroutine(Move(positions[0],positions[1],transform,secondsTransitioning));
 		}

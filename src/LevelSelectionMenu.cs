@@ -63,11 +63,10 @@ public class LevelSelectionMenu : BaseMenu
         }
 
         totalYellowManas = 0;
-        // Sums level scores over the first levelsToShow.Count levels by position, not by the
-        // indices listed in levelsToShow.
+        // Sums the scores of the levels listed in levelsToShow.
         for (int currentLevel = 0; currentLevel < levelsToShow.Count; currentLevel++)
         {
-            totalYellowManas += (int)Singleton<GameManager>.Instance.worldData[0].levels[currentLevel].score;
+            totalYellowManas += (int)Singleton<GameManager>.Instance.worldData[0].levels[levelsToShow[currentLevel]].score;
         }
 
         manasCount.text = totalYellowManas == 0 ? "-" : totalYellowManas.ToString("00");

@@ -41,7 +41,7 @@ public class LogoIntroMenu : MonoBehaviour
 
 		float accumTime = 0f;
 
-		Singleton<GameManager>.Instance.SoundSystem.FadeMusic(music, alphaFadeOutSeconds, music.volume, false);
+		Singleton<GameManager>.Instance.SoundSystem.FadeMusic(music, alphaFadeOutSeconds, 0f, false);
 
 		// accumTime is normalized to 0..1; with 1 second and 60 fps it grows about 0.0167 per
 		// frame.

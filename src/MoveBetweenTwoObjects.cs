@@ -25,9 +25,9 @@ public class MoveBetweenTwoObjects : MonoBehaviour {
 	IEnumerator Move(Transform start, Transform end, Transform moved, float seconds) {
 		moved.LookAt(end);
 		float accumTime = 0;
-		// accumTime counts raw seconds, so each leg lasts about one second.
+		// Progress runs 0..1 over 'seconds' of scaled time, so each leg lasts that long.
 		while (accumTime <= 1f) {
-			accumTime += Time.deltaTime;
+			accumTime += Time.deltaTime / seconds;
 			moved.position = Vector3.Lerp(start.position,end.position,accumTime);
 			yield return null;
 		}

@@ -21,8 +21,8 @@ public class Singleton<T> : MonoBehaviour where T:MonoBehaviour {
 	
 
 	/// <summary>
-	/// Only the first instance is kept and survives scene loads; later copies only log a warning
-	/// and stay active.
+	/// Only the first instance is kept and survives scene loads; later copies log a warning and
+	/// are destroyed.
 	/// </summary>
 	void Awake()
 	{
@@ -33,7 +33,10 @@ public class Singleton<T> : MonoBehaviour where T:MonoBehaviour {
 			OnAwake();
 		}
 		else
+		{
 			Debug.LogWarning("Singleton for class " + typeof(T).ToString() + " already created. Destroying " + name);
+			Destroy(gameObject);
+		}
 	}
 
 	/// <summary>
