@@ -474,7 +474,7 @@ namespace UnityEngine
                 {
                     bool serialized = (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField), false)
                         || t.Assembly == typeof(Host).Assembly;
-                    if (serialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (serialized && !f.IsInitOnly && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
                         f.SetValue(to, Remap(f.GetValue(from), map));
                     }
