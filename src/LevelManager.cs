@@ -215,7 +215,7 @@ public class LevelManager : MonoBehaviour
 
 	public void GoToMenu()
 	{
-		StatisticsManager.Instance.EndTimedEvent("Time at level " + levelNumber,null);
+		StatisticsManager.Instance.EndTimedEvent("Time at level " + levelNumber,new Dictionary<string,string>());
 		GameManager.Instance.GoToMainMenu();
 	}
 
