@@ -1,8 +1,4 @@
-// Stand-in for the NGUI plug-in: TweenScale (holds its from and to scale; inert).
-using UnityEngine;
-
+// Stand-in for the NGUI plug-in: TweenScale (inert, enabling it animates nothing).
 public class TweenScale : UITweener
 {
-    public Vector3 from = Vector3.one;
-    public Vector3 to = Vector3.one;
 }

@@ -88,11 +88,6 @@ namespace UnityEngine
             get { return downKeys.Count > 0 || mouseDown; }
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && mousePressed;
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && mouseDown;

@@ -49,10 +49,5 @@ namespace UnityEngine
                 co.done = true;
             }
         }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }
