@@ -93,13 +93,11 @@ public class ControlsManager : MonoBehaviour
 	{
 		if (button == mountJumpButton)
 		{
-			control.RequestMovement(GenericControl.movements.jumpJoined, true);
-			control.RequestMovement(GenericControl.movements.jumpMount, true);
+			OnMountTouch(Vector2.zero, true);
 		}
 		else if (button == riderJumpButton)
 		{
-			control.RequestMovement(GenericControl.movements.split, true);
-			control.RequestMovement(GenericControl.movements.jumpRider, true);
+			OnRiderTouch(Vector2.zero, true);
 		}
 		else if (button == mountAttackButton)
 		{
