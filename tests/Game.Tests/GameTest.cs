@@ -103,6 +103,6 @@ public abstract class GameTest : IDisposable
 	/// <summary>Fails when a script threw during the frames run so far.</summary>
 	protected static void AssertNoErrors()
 	{
-		Assert.Empty(Host.Logs.Where(l => l.StartsWith("Exception") || l.StartsWith("Error")));
+		Assert.DoesNotContain(Host.Logs, l => l.StartsWith("Exception") || l.StartsWith("Error"));
 	}
 }

@@ -422,7 +422,7 @@ public class LevelTests : GameTest
 		string file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "savegame.xml"));
 		SaveGame saved = (SaveGame)new XmlSerializer(typeof(SaveGame)).Deserialize(new StringReader(file));
 		Assert.Equal(1f, saved.worlds[0].levels[0].score);
-		Assert.False(end.buttons.Any(b => b.isEnabled));
+		Assert.DoesNotContain(end.buttons, b => b.isEnabled);
 		Run(1f);
 		Assert.True(end.timeValue.enabled);
 		Assert.False(end.scoreLabel.enabled);
