@@ -56,7 +56,7 @@ public class ControlsManager : MonoBehaviour
 	{
 		foreach (BaseButton button in buttonControls.GetComponentsInChildren<BaseButton>(true))
 		{
-			button.transform.localScale = Vector3.one * size;
+			button.transform.parent.localScale = Vector3.one * size;
 		}
 	}
 

@@ -318,13 +318,13 @@ public class GestureRecognizer : MonoBehaviour
     {
 		get
 		{
-			// Changing this after Start has no effect, because the threshold used is worked out
-			// once in Start.
 			return pixelsThreshold;
 		}
 		set
 		{
+			// The threshold in use is worked out again, as Start does.
 			pixelsThreshold = value;
+			realPixelThreshold = usePercentage ? (int)(Screen.width * pixelsThreshold) : (int)pixelsThreshold;
 		}
     }
 }

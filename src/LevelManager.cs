@@ -137,11 +137,12 @@ public class LevelManager : MonoBehaviour
 	{
 		if (currentState == States.Playing)
 		{
-			// Holding S speeds play to 3x; otherwise this forces 1x every frame while playing.
+			// Holding S speeds play to 3x; otherwise this forces 1x while playing, but leaves a
+			// time scale of 0 (the tutorial's pause) as it is.
 			if (Input.GetKey(KeyCode.S))
 			{
 				Time.timeScale = 3f;
-			} else {
+			} else if (Time.timeScale != 0f) {
 				Time.timeScale = 1f;
 			}
 		}

@@ -48,6 +48,7 @@ public class MainMenu : MonoBehaviour
 	{
 		gameObject.SetActive(false);
 		options.gameObject.SetActive(true);
+		options.Configure(true, null);
 	}
 
 	public void GoToHighScores()

@@ -50,6 +50,7 @@ public class SoundSystem
 
 	/// <summary>
 	/// Moves the volume to targetVolume over the seconds (scaled time), then stops the source if asked.
+	/// The fade ends once its source is playing another clip.
 	/// </summary>
 	public void FadeMusic(AudioSource source, float seconds, float targetVolume, bool stop)
 	{
@@ -60,8 +61,13 @@ public class SoundSystem
 	{
 		float startVolume = source.volume;
 		float elapsed = 0f;
+		AudioClip clip = source.clip;
 		while (elapsed < seconds)
 		{
+			if (source.clip != clip)
+			{
+				yield break;
+			}
 			elapsed += Time.deltaTime;
 			source.volume = Mathf.Lerp(startVolume, targetVolume, elapsed / seconds);
 			yield return null;

@@ -524,6 +524,7 @@ public class LevelTests : GameTest
 		float x = rig.position.x;
 		Run(0.5f);
 		Assert.Equal(x, rig.position.x);
+		Assert.Equal(1f, m.gameMusic.volume);
 		m.pauseMenu.KeepPlaying();
 		Assert.Equal(1f, Time.timeScale);
 		Assert.Same(GameManager.Instance.levelSongs[0].clip, m.gameMusic.clip);

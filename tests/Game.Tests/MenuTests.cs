@@ -172,7 +172,12 @@ public class MenuTests : GameTest
 		menu.myAudio = menu.gameObject.AddComponent<AudioSource>();
 		menu.levelSelection = Inactive("LevelSelection").AddComponent<LevelSelectionMenu>();
 		menu.levelSelection.enabled = false;
-		menu.options = Inactive("Options").AddComponent<OptionsMenu>();
+		GameObject options = (GameObject)Object.Instantiate(LevelScene.BuildOptionsPrefab());
+		options.SetActive(false);
+		menu.options = options.GetComponent<OptionsMenu>();
+		Settings saved = new Settings { language = LanguageManager.Languages.Spanish, effects = true, music = true,
+			sensitivity = 0.4f, sizeOfButtons = 1.5f, mobileControl = MobileControlType.Buttons, quality = AestharQuality.High };
+		GameManager.Instance.Settings = saved;
 		GameObject scores = Inactive("HighScores");
 		menu.highscores = scores.AddComponent<HighScoreMenu>();
 		menu.highscores.levelNameText = LevelScene.Widget<UILabel>("Level", scores.transform);
@@ -186,6 +191,10 @@ public class MenuTests : GameTest
 		menu.GoToOptions();
 		Assert.False(menu.gameObject.activeSelf);
 		Assert.True(menu.options.gameObject.activeSelf);
+		Assert.False(menu.options.flags[0].activeSelf);
+		Assert.Equal("Alta", menu.options.qualityLabel.text);
+		menu.options.GoBack();
+		Assert.Equal(saved, GameManager.Instance.Settings);
 		menu.gameObject.SetActive(true);
 		menu.GoToHighScores();
 		Assert.False(menu.gameObject.activeSelf);

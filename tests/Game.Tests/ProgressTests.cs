@@ -407,6 +407,7 @@ public class ProgressTests : GameTest
 	[Fact]
 	public void TutorialTriggerShowsItsScreenOncePausedUntilAKey()
 	{
+		LoadLevel();
 		TutorialManager manager;
 		CharacterController walker = Tutorial(1, out manager);
 		Assert.Equal(manager.UIParent, manager.TutorialRoot.parent);

@@ -330,7 +330,7 @@ public class ServicesTests : GameTest
 		controls.mountZone = LevelScene.Widget<GestureRecognizer>("MountZone", controls.touchControls.transform);
 		controls.riderZone = LevelScene.Widget<GestureRecognizer>("RiderZone", controls.touchControls.transform);
 		controls.buttonControls = LevelScene.Node("Buttons", go.transform, Vector3.zero);
-		LevelScene.Widget<BaseButton>("Jump", controls.buttonControls.transform);
+		LevelScene.Widget<BaseButton>("Jump", LevelScene.Node("JumpHolder", controls.buttonControls.transform, Vector3.zero).transform);
 		go.SetActive(true);
 		Frames(1);
 		return controls;
@@ -342,7 +342,9 @@ public class ServicesTests : GameTest
 		ControlsManager controls = Controls(MobileControlType.Buttons, 1.5f, 0.3f);
 		Assert.False(controls.touchControls.activeSelf);
 		Assert.True(controls.buttonControls.activeSelf);
-		Assert.Equal(Vector3.one * 1.5f, controls.buttonControls.GetComponentInChildren<BaseButton>().transform.localScale);
+		Transform jump = controls.buttonControls.GetComponentInChildren<BaseButton>().transform;
+		Assert.Equal(Vector3.one * 1.5f, jump.parent.localScale);
+		Assert.Equal(Vector3.one, jump.localScale);
 		Assert.Equal(0.3f, controls.mountZone.PixelsThreshold);
 		Assert.Equal(0.3f, controls.riderZone.PixelsThreshold);
 	}

@@ -203,6 +203,10 @@ public class WidgetTests : GameTest
 		GestureRecognizer gestures = Gestures();
 		gestures.recognizeTouch = true;
 		gestures.recognizeSlide = true;
+		gestures.usePercentage = true;
+		Frames(1);
+		// Set after Start, as the pause options do: 0.05 of 1024 pixels.
+		gestures.PixelsThreshold = 0.05f;
 		Vector2 moved = On + new Vector2(100f, 0f);
 		Touch(0, On, TouchPhase.Began);
 		Hold(0, moved, TouchPhase.Moved, 0.4f);
