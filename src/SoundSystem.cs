@@ -64,13 +64,13 @@ public class SoundSystem
 		AudioClip clip = source.clip;
 		while (elapsed < seconds)
 		{
+			elapsed += Time.deltaTime;
+			source.volume = Mathf.Lerp(startVolume, targetVolume, elapsed / seconds);
+			yield return null;
 			if (source.clip != clip)
 			{
 				yield break;
 			}
-			elapsed += Time.deltaTime;
-			source.volume = Mathf.Lerp(startVolume, targetVolume, elapsed / seconds);
-			yield return null;
 		}
 		source.volume = targetVolume;
 		if (stop)
