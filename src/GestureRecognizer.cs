@@ -121,13 +121,7 @@ public class GestureRecognizer : MonoBehaviour
 			guiCamera = Camera.main;
 
         // Calculate pixel threshold depending on the percentage set
-        realPixelThreshold = (int)pixelsThreshold;
-        if (usePercentage)
-        {
-            // With usePercentage the threshold is a fraction of screen width: 0.05 on a 1080-pixel
-            // screen gives 54 pixels. Values are cut to int.
-            realPixelThreshold = (int)(Screen.width * pixelsThreshold);
-        }
+        PixelsThreshold = pixelsThreshold;
     }
 
     /// <summary>
@@ -322,9 +316,15 @@ public class GestureRecognizer : MonoBehaviour
 		}
 		set
 		{
-			// The threshold in use is worked out again, as Start does.
+			// The threshold in use is worked out again on each change, and once in Start.
 			pixelsThreshold = value;
-			realPixelThreshold = usePercentage ? (int)(Screen.width * pixelsThreshold) : (int)pixelsThreshold;
+			realPixelThreshold = (int)pixelsThreshold;
+			if (usePercentage)
+			{
+				// With usePercentage the threshold is a fraction of screen width: 0.05 on a 1080-pixel
+				// screen gives 54 pixels. Values are cut to int.
+				realPixelThreshold = (int)(Screen.width * pixelsThreshold);
+			}
 		}
     }
 }
