@@ -52,15 +52,21 @@ public class BaseEnableButton : BaseButton
     }
 
     /// <summary>
-    /// Method called when the button is released, it will only launch the button
-    /// action if button is enabled
+    /// Method called when the button is released: a press always ends (scale back, pressed flag
+    /// cleared), even if the button was disabled while held
     /// </summary>
 	protected override void OnReleaseButton(Vector3 position)
     {
-        // Disabling between press and release leaves the button scaled up and still marked
-        // pressed.
+        base.OnReleaseButton(position);
+    }
+
+    /// <summary>
+    /// It will only launch the button action if button is enabled
+    /// </summary>
+    protected override void Execute()
+    {
         if (currentEnabled)
-			base.OnReleaseButton(position);
+			base.Execute();
         // else do nothing
     }
 

@@ -246,8 +246,8 @@ public class GestureRecognizer : MonoBehaviour
 
             float elapsedTime = Time.realtimeSinceStartup - touchTime;
 
-            // A slide wins unless a tap was already reported while held. Order matters: a slide is
-            // checked first, then a long touch, then a tap.
+            // A slide or a long touch wins unless a tap was already reported while held, which then
+            // gets its end. Order matters: a slide is checked first, then a long touch, then a tap.
             if (recognizeSlide && !touchRecognized
                 && (Mathf.Abs(slideDistance.x) > realPixelThreshold
                     || Mathf.Abs(slideDistance.y) > realPixelThreshold))
@@ -256,7 +256,7 @@ public class GestureRecognizer : MonoBehaviour
                 // The handlers here have no null checks; with the matching flag set, a subscriber
                 // must exist or this throws.
                 onSlide(new Vector2(slideDistance.x, slideDistance.y), false);
-            } else if (elapsedTime >= longTouchTime && recognizeLongTouch)
+            } else if (elapsedTime >= longTouchTime && recognizeLongTouch && !touchRecognized)
             {
                 onLongTouch(new Vector2(startTouch.x, startTouch.y), elapsedTime);
             } else {

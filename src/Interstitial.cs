@@ -41,8 +41,13 @@ public class Interstitial : MonoBehaviour
 			if(hit.transform==transform)
 			{
 				Debug.Log ("Show pro version!");
-				// Only the Android link is opened on every platform.
-				Application.OpenURL(androidLink);
+				// Each platform opens its own link; any other opens the Android one.
+				if (Application.platform == RuntimePlatform.IPhonePlayer)
+					Application.OpenURL(iosLink);
+				else if (Application.platform == RuntimePlatform.WP8Player)
+					Application.OpenURL(wpLink);
+				else
+					Application.OpenURL(androidLink);
 				// Disable interstitial
 				transform.parent.gameObject.SetActive(false);
 

@@ -97,13 +97,13 @@ public class KillableEnemy : LevelElement
 	}
 
 	/// <summary>
-	/// True when the player is within the height tolerance above the enemy's origin, or ahead of it
-	/// in x while moving downward.
+	/// True when the player is within the height tolerance above the enemy's origin, or within the
+	/// width tolerance of it in x while moving downward.
 	/// </summary>
 	bool testIfIsAbove (Vector3 pos, Vector3 up, Vector3 movement)
 	{
 		return ((pos.y+stompHeightTolerance) > transform.position.y ||
-			((pos.x+stompWidthTolerance) > transform.position.x && movement.y < 0));
+			(Mathf.Abs(pos.x - transform.position.x) < stompWidthTolerance && movement.y < 0));
 	}
 
 	void die()

@@ -51,6 +51,7 @@ public class LevelManager : MonoBehaviour
 
     private bool paused;
     private States currentState = States.WaitingForPlayerToStart;
+    private States stateBeforePause;
 	private GenericControl.ControlType lastControlUsed;
 	
 	public ScrollCamera[] levelCameras;
@@ -137,13 +138,13 @@ public class LevelManager : MonoBehaviour
 	{
 		if (currentState == States.Playing)
 		{
-			// Holding S speeds play to 3x; otherwise this forces 1x while playing, but leaves a
-			// time scale of 0 (the tutorial's pause) as it is.
+			// Holding S speeds play to 3x; otherwise this keeps the configured TimeSpeed while
+			// playing, but leaves a time scale of 0 (the tutorial's pause) as it is.
 			if (Input.GetKey(KeyCode.S))
 			{
 				Time.timeScale = 3f;
 			} else if (Time.timeScale != 0f) {
-				Time.timeScale = 1f;
+				Time.timeScale = TimeSpeed;
 			}
 		}
 
@@ -184,6 +185,7 @@ public class LevelManager : MonoBehaviour
 				// Saves the song position so resume can continue from it after the pause song.
 				musicPosition = gameMusic.time;
 				GameManager.Instance.SoundSystem.PlayMusic(gameMusic,GameManager.Instance.pauseSong,0f,1f,true);
+				stateBeforePause = currentState;
 				currentState = States.Pause;
 				player.ChangeState(Player.States.Pause);
 				// Records 0 so closing the ad keeps the game frozen while paused.
@@ -196,7 +198,8 @@ public class LevelManager : MonoBehaviour
 				GameManager.Instance.SoundSystem.PlayMusic(gameMusic,mySong.clip,musicPosition,mySong.volume,true);
 				Time.timeScale = 1f;
 				pauseMenu.gameObject.SetActive(false);
-				currentState = States.Playing;
+				// Back to waiting or playing, as before the pause.
+				currentState = stateBeforePause;
 				player.ChangeState(Player.States.Running);
 			}
 			paused = !paused;
@@ -342,6 +345,8 @@ public class LevelManager : MonoBehaviour
 			
 		} else {
 			menuMusic.clip = GameManager.Instance.loseSound;
+			// A new clip stops the source, so it is played again.
+			menuMusic.Play();
 		}
 		
 	}

@@ -28,13 +28,14 @@ public class LocalScoreHandler : ScoreHandler{
 		this.currentScoresLoaded = new Dictionary<int, List<ScoreData>>();
 		if (File.Exists(Application.persistentDataPath+"/scores.xml")) {
 			XmlSerializer ser = new XmlSerializer(typeof(List<LevelScore>));
-			TextReader tr = new StreamReader(Application.persistentDataPath+"/scores.xml");
-			List<LevelScore> scoresP = (List<LevelScore>)ser.Deserialize(tr);
-			foreach (LevelScore ls in scoresP) {
-				// Add throws if the file lists the same level twice.
-				this.currentScoresLoaded.Add(ls.level,ls.scores);
+			// The reader is closed even when the file cannot be read or lists a level twice.
+			using (TextReader tr = new StreamReader(Application.persistentDataPath+"/scores.xml")) {
+				List<LevelScore> scoresP = (List<LevelScore>)ser.Deserialize(tr);
+				foreach (LevelScore ls in scoresP) {
+					// Add throws if the file lists the same level twice.
+					this.currentScoresLoaded.Add(ls.level,ls.scores);
+				}
 			}
-			tr.Close();
 		} 
 	}
 

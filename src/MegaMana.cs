@@ -19,6 +19,7 @@ public class MegaMana : LevelElement
 	private float finalRotation = 720f;
 	
 	public bool alive = true;
+	private bool finishing;
 	
 	// Use this for initialization
 	void Start ()
@@ -38,15 +39,16 @@ public class MegaMana : LevelElement
 	void OnTriggerEnter(Collider other)
 	{
 		// Only objects on the included layers start the finishing spin.
-		if ((1 << other.gameObject.layer & (int) includeLayers) != 0)
+		if ((1 << other.gameObject.layer & (int) includeLayers) != 0 && !finishing)
 		{
+			finishing = true;
 			StartCoroutine(finish());
 		}
 	}
 	
 	IEnumerator finish()
 	{
-		// The second loop below spins until a restart sets alive to false.
+		// Both loops below run until a restart sets alive to false.
 		alive = true;
 		float accumTime = 0f;
 		Vector3 initialPos = mana.transform.position;
@@ -54,7 +56,7 @@ public class MegaMana : LevelElement
 		mana.gameObject.GetComponent<SimpleAnimation>().enabled = false;
 		endPos.y += upIncrement;
 		
-		while (accumTime <= 1f)
+		while (accumTime <= 1f && alive)
 		{
 			accumTime += (Time.deltaTime / finishTime);
 			// Spin speed eases from 0 up to 720 degrees per second over the 2-second finish.
@@ -79,8 +81,10 @@ public class MegaMana : LevelElement
 	override public void OnLevelRestarted()
 	{
 		base.OnLevelRestarted();
-		// Ends the endless spin loop on its next frame before the crystal is put back.
+		// Ends the finish on its next frame before the crystal and its emission are put back.
 		alive = false;
+		finishing = false;
+		parts.emissionRate = initialParticles;
 		mana.position = initialPosition;
 		mana.rotation = initialRotation;
 		mana.gameObject.GetComponent<SimpleAnimation>().enabled = true;

@@ -59,11 +59,14 @@ public class MoveOnDemand : MonoBehaviour {
 	public void Move()
 	{
 		Debug.Log("Moving");
+		// A move still running is stopped, so one coroutine writes the pose.
+		StopAllCoroutines();
 		StartCoroutine(move());
 	}
 	
 	public void Restart() {
 		Debug.Log("Restarting");
+		StopAllCoroutines();
 		transform.position = initialPos;
 		transform.rotation = initialRot;  
 	}

@@ -873,12 +873,13 @@ public class Player : MonoBehaviour
     protected void onRiderTrigger(Collider col, CharacterMessageSender.InteractionState state)
     {
         // Touching the mount's MountCollision trigger while split starts the landing, once canJoin
-        // allows it. A second touch before the join ends starts another prepareToJoin.
+        // allows it; canJoin is cleared so further touches before the join start nothing.
         if (currentState == PlayerMountStates.splitted && col.gameObject.tag == "MountCollision")
         {
             Debug.Log("Should join? " + canJoin);
             if (canJoin)
             {
+                canJoin = false;
                 StartCoroutine(prepareToJoin());
             }
         }

@@ -53,10 +53,11 @@ public class TutorialManager : MonoBehaviour {
 	
 	IEnumerator waitForUserInteraction(int id){
 		bool keepWaiting=true;
-		// Also stops waiting if the screen was hidden elsewhere.
+		// Also stops waiting if the screen was hidden elsewhere. Only a new key press counts, so a
+		// key held when the screen shows does not hide it.
 		while(keepWaiting && tutorials[id].activeSelf){
 			
-			if(Input.anyKey){
+			if(Input.anyKeyDown){
 				keepWaiting=false;
 				hideTutorial();
 			}

@@ -20,7 +20,8 @@ namespace Zenbevan
 		{
 			get
 			{
-				return GameObject.Find("ScoresManager").GetComponent<ScoresManager>();
+				GameObject go = GameObject.Find("ScoresManager");
+				return go != null ? go.GetComponent<ScoresManager>() : null;
 			}
 		}
 

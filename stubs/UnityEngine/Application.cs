@@ -11,6 +11,7 @@ namespace UnityEngine
         WindowsPlayer = 2,
         WindowsEditor = 7,
         IPhonePlayer = 8,
+        WP8Player = 21,
         Android = 11,
         LinuxPlayer = 13
     }

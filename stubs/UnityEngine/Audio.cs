@@ -1,10 +1,11 @@
 // Stand-in for the Unity engine API: AudioSource, AudioClip and AudioSettings. They hold state;
-// nothing is heard. Playing sets isPlaying, Stop and Pause clear it, and Stop rewinds.
+// nothing is heard. Playing sets isPlaying, Stop and Pause clear it, and Stop rewinds. A new clip
+// stops the source, as in the engine.
 namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
+        private AudioClip currentClip;
         public float volume = 1f;
         public bool loop;
         public float time;
@@ -13,6 +14,19 @@ namespace UnityEngine
         public AudioClip lastOneShot;
 
         public bool isPlaying { get; private set; }
+
+        public AudioClip clip
+        {
+            get { return currentClip; }
+            set
+            {
+                if (value != currentClip)
+                {
+                    isPlaying = false;
+                }
+                currentClip = value;
+            }
+        }
 
         public void Play()
         {

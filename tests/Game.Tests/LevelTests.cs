@@ -267,6 +267,8 @@ public class LevelTests : GameTest
 		Assert.True(RunUntil(() => m.CurrentState == LevelManager.States.End, 5f));
 		Assert.True(killer.colliderExternal.enabled);
 		Assert.Contains("Player has died", Host.Logs);
+		Assert.Same(GameManager.Instance.loseSound, m.menuMusic.clip);
+		Assert.True(m.menuMusic.isPlaying);
 		Assert.True(RunUntil(() => m.endLevelMenu.activeSelf, 1.2f));
 		EndOfLevel end = Results(m);
 		Assert.True(end.restartButton.gameObject.activeSelf);
@@ -275,6 +277,19 @@ public class LevelTests : GameTest
 		Assert.Equal(LevelManager.States.WaitingForPlayerToStart, m.CurrentState);
 		Assert.Empty(GameManager.Instance.ScoreManager.GetHighscores(0));
 		AssertNoErrors();
+	}
+
+	[Fact]
+	public void EnemyFallenOnFromBesideKillsInsteadOfDying()
+	{
+		KillableEnemy enemy = null;
+		LevelManager m = Load(() => enemy = Enemy(80f, 1f, 0f, 1f));
+		Character mount = m.player.mountChar;
+		mount.transform.position = new Vector3(80.6f, 0f, 0f);
+		mount.movement.y = -3f;
+		enemy.OnPlayerInteractionStarted(m.player, mount);
+		Assert.True(enemy.colliderExternal.enabled);
+		Assert.Equal(LevelManager.States.End, m.CurrentState);
 	}
 
 	[Fact]
@@ -551,6 +566,10 @@ public class LevelTests : GameTest
 		Frames(1);
 		Assert.Equal(0f, rig.position.x);
 		Assert.Equal(0f, m.player.mount.position.x, 3);
+		// A pause before the start resumes to waiting, not playing.
+		Press(KeyCode.Escape);
+		m.pauseMenu.KeepPlaying();
+		Assert.Equal(LevelManager.States.WaitingForPlayerToStart, m.CurrentState);
 		Assert.True(RunUntil(() => m.CurrentState == LevelManager.States.Playing, 1f));
 		Run(0.5f);
 		Assert.True(rig.position.x > 5f);

@@ -407,6 +407,8 @@ public class ProgressTests : GameTest
 	[Fact]
 	public void TutorialTriggerShowsItsScreenOncePausedUntilAKey()
 	{
+		// A key held as the screen shows does not hide it; a new press does.
+		Input.SetKey(KeyCode.RightArrow, true);
 		LoadLevel();
 		TutorialManager manager;
 		CharacterController walker = Tutorial(1, out manager);
@@ -418,6 +420,7 @@ public class ProgressTests : GameTest
 		Assert.True(manager.tutorials[1].activeSelf);
 		Assert.False(manager.tutorials[0].activeSelf);
 		Assert.Equal(0f, Time.timeScale);
+		Input.SetKey(KeyCode.RightArrow, false);
 		Press(KeyCode.Space);
 		Assert.False(manager.tutorials[1].activeSelf);
 		Assert.Equal(1f, Time.timeScale);

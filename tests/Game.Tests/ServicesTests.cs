@@ -210,18 +210,24 @@ public class ServicesTests : GameTest
 		return button.AddComponent<T>();
 	}
 
-	[Fact]
-	public void InterstitialTouchedAfterTheDelayOpensTheLinkHidesAndCloses()
+	[Theory]
+	[InlineData(RuntimePlatform.Android, "market://pro")]
+	[InlineData(RuntimePlatform.IPhonePlayer, "itms://pro")]
+	[InlineData(RuntimePlatform.WP8Player, "zune://pro")]
+	public void InterstitialTouchedAfterTheDelayOpensThePlatformsLinkHidesAndCloses(RuntimePlatform platform, string link)
 	{
 		int closes = 0;
 		AdsManager.Instance.OnInterstitialClosed += () => closes++;
 		Interstitial ad = AdButton<Interstitial>();
 		ad.androidLink = "market://pro";
+		ad.iosLink = "itms://pro";
+		ad.wpLink = "zune://pro";
+		Application.platform = platform;
 		Touch(0, Center, TouchPhase.Began);
 		Assert.Null(Application.lastOpenedURL);
 		Run(ad.minTimeUntilTouchsAreAllowed);
 		Touch(0, Center, TouchPhase.Began);
-		Assert.Equal("market://pro", Application.lastOpenedURL);
+		Assert.Equal(link, Application.lastOpenedURL);
 		Assert.False(ad.transform.parent.gameObject.activeSelf);
 		Assert.Equal(1, closes);
 	}
@@ -249,6 +255,7 @@ public class ServicesTests : GameTest
 		{
 			Application.platform = RuntimePlatform.Android;
 		}
+		Assert.Null(ScoresManager.Instance);
 		LevelScene.BuildManagers();
 		AestharScoresManager scores = (AestharScoresManager)ScoresManager.Instance;
 		scores.SendHighscore(scores.AndroidLevelId[1], 1234);

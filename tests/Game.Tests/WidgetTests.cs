@@ -138,6 +138,18 @@ public class WidgetTests : GameTest
 		button.SetEnabled(true);
 		Assert.Equal(button.enableColor, sprite.color);
 		Assert.Equal(button.enableColor, text.color);
+
+		// Disabled while held: the release still scales back and frees the button, sending nothing.
+		Touch(0, On, TouchPhase.Began);
+		button.SetEnabled(false);
+		Touch(0, On, TouchPhase.Ended);
+		Run(0.5f);
+		Assert.Equal(1.0, button.transform.localScale.x, 3);
+		Assert.Empty(receiver.pressed);
+		button.SetEnabled(true);
+		Touch(0, On, TouchPhase.Began);
+		Frames(15);
+		Assert.Equal(1.2, button.transform.localScale.x, 3);
 	}
 
 	[Fact]
@@ -187,7 +199,9 @@ public class WidgetTests : GameTest
 	[Fact]
 	public void SlowTapSendsStartWhileHeldAndEndOnRelease()
 	{
-		Gestures().recognizeTouch = true;
+		GestureRecognizer gestures = Gestures();
+		gestures.recognizeTouch = true;
+		gestures.recognizeLongTouch = true;
 		Touch(0, On, TouchPhase.Began);
 		Hold(0, On, TouchPhase.Stationary, 0.4f);
 		Assert.Empty(events);
