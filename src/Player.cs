@@ -35,7 +35,7 @@ public class Player : MonoBehaviour
     /// Gameplay state, separate from the joined/split state: only Running lets the movement loop
     /// move anyone, and Pause also stops moveCharacter directly.
     /// </summary>
-    protected Player.States logicState = Player.States.Running;
+    protected States logicState = States.Running;
 
     public enum States
     {
@@ -615,7 +615,6 @@ public class Player : MonoBehaviour
         riderChar.transform.parent = transform;
         riderChar.shadowProjector.enabled = true;
 
-        float jumpSpd = jumpSpeed;
         //We have it before because it's the only way that the CharacterControllers works properly
         Vector3 p = riderChar.transform.position;
         // The rider is lined up with the mount on x so that the two then stay side by side.
@@ -623,7 +622,7 @@ public class Player : MonoBehaviour
         riderChar.controller.transform.position = p;
         riderChar.movement = mountChar.movement;
         // The rider takes the mount's motion and adds a full jump upward.
-        riderChar.movement.y = jumpSpd;
+        riderChar.movement.y = jumpSpeed;
 
 
         rider.transform.localRotation = Quaternion.identity;
@@ -1137,7 +1136,7 @@ public class Player : MonoBehaviour
         {
             if (mountChar.controller != null)
             {
-                Debug.DrawRay(CurrentMountPositionCenter, -Vector3.up * mountChar.controller.height * 1.25f, Color.red);
+                Debug.DrawRay(CurrentMountPositionCenter, -Vector3.up * MountHeight, Color.red);
                 Debug.DrawRay(CurrentMountPositionCenter, floorNormal * 10.0f, Color.green);
             }
 
