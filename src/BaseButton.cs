@@ -142,7 +142,7 @@ public class BaseButton : MonoBehaviour
         float t = 0.0f;
 		while (t < 1.0f)
 		{
-		  t += Mathf.Clamp01(Time.deltaTime / scaleTime);;
+		  t += Mathf.Clamp01(Time.deltaTime / scaleTime);
 		  transform.localScale = Vector3.Lerp(from, to, t);
 		  yield return null;
 		}

@@ -168,9 +168,7 @@ public class EndOfLevel : MonoBehaviour
             Singleton<GameManager>.Instance.ScoreManager.AddSocre(new PointsScore() { name = playersName.value, points = score }, level);
 
             //Android has no level intro level, so it has a different set of boards.
-            string levelLead = string.Empty;
-
-            levelLead = (Zenbevan.ScoresManager.Instance as AestharScoresManager).AndroidLevelId[level];
+            string levelLead = (Zenbevan.ScoresManager.Instance as AestharScoresManager).AndroidLevelId[level];
 
             Zenbevan.ScoresManager.Instance.SendHighscore(levelLead, score);
         }

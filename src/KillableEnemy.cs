@@ -134,7 +134,6 @@ public class KillableEnemy : LevelElement
 			// Touching a dead enemy harms nobody.
 			if (alive)
 			{
-				testIfIsAbove(character.transform.position,character.transform.up,character.movement);
 				p.CollidedWithDeath(character);
 			}
 		}

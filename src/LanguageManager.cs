@@ -102,7 +102,7 @@ public class LanguageManager
     /// </returns>
     public string GetText(string id)
     {
-		string result = string.Empty;
+		string result;
 		if (idToText.TryGetValue(id, out result))
 			return result;
         // A missing key returns the id itself, so the text shows the raw key.

@@ -282,7 +282,7 @@ public class LevelManager : MonoBehaviour
 			tbase.Add("Level",levelNumber.ToString());
 			// Ratio of collected to total crystals; with no 100-point crystals this divides by
 			// zero.
-			tbase.Add("Manas",(((float) manasTaken)/((float)totalManas)).ToString("0.00"));
+			tbase.Add("Manas",((float)manasTaken/totalManas).ToString("0.00"));
 			tbase.Add("BigManas",yellowManasTaken.ToString());
 			
 			StatisticsManager.Instance.TrackEvent("Level passed",tbase,false);
@@ -393,7 +393,7 @@ public class LevelManager : MonoBehaviour
 			GameManager.Instance.SaveStars(this.worldNumber, this.levelNumber, stars);
 		}
 
-		player.GetComponent<Player>().OnLevelEnd();
+		player.OnLevelEnd();
 
 			endLevelMenu.SetActive(true);
 
@@ -450,7 +450,7 @@ public class LevelManager : MonoBehaviour
 		endLevelMenu.SetActive(false);
 		UpdateGUI();
 		
-		player.GetComponent<Player>().RepositionAll();
+		player.RepositionAll();
 		
 		foreach(LevelElement element in elements)
 		{

@@ -112,7 +112,7 @@ public class LevelSelectionMenu : BaseMenu
             {
                 buttons[realLevel].transform.GetChild(0).gameObject.SetActive(false);
 
-                int stars = (int)Mathf.FloorToInt(level.score);
+                int stars = Mathf.FloorToInt(level.score);
 
                 Debug.Log("stars: " + stars);
                 if (stars > 0)

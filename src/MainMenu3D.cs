@@ -43,7 +43,7 @@ public class MainMenu3D : MonoBehaviour
 	public void ReloadLanguage()
 	{
 		// Refreshes every translated text in the scene after a language change.
-		TextMeshProTranslate[] texts = FindObjectsOfType<TextMeshProTranslate>() as TextMeshProTranslate[];
+		TextMeshProTranslate[] texts = FindObjectsOfType<TextMeshProTranslate>();
 
 		foreach(TextMeshProTranslate txt in texts)
 		{

@@ -8,7 +8,6 @@ public class MaterialOnQuality : BaseUpdateOnQuality {
 	{
 		base.UpdateData();
 		// The quality level indexes the array, so it needs one material per level.
-		var position = (int)lastQualityUsed;
-		renderer.material = materialPerQuality[position];
+		renderer.material = materialPerQuality[(int)lastQualityUsed];
 	}
 }

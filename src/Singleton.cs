@@ -87,7 +87,7 @@ public class Singleton<T> : MonoBehaviour where T:MonoBehaviour {
 			{
 				GameObject go = new GameObject(type.ToString());
 				// AddComponent runs Awake at once, so instance is set there too.
-				return go.AddComponent<T>() as T;
+				return go.AddComponent<T>();
 			}
 		}
 		else
