@@ -316,15 +316,15 @@ public class EndOfLevel : MonoBehaviour
                 starFillLevel[1] = levelStars < 1.5f ? 0f : (levelStars >= 2f) ? 1f : starsHalfFillLevel[1];
                 starFillLevel[2] = levelStars < 2.5f ? 0f : (levelStars >= 3f) ? 1f : starsHalfFillLevel[2];
 
-                for (int astr = 0; astr < 3; astr++)
+                for (int starIdx = 0; starIdx < 3; starIdx++)
                 {
-                    stars[astr].fillAmount = starFillLevel[astr];
+                    stars[starIdx].fillAmount = starFillLevel[starIdx];
                 }
 
-                for (int astr = 0; astr < 3; astr++)
+                for (int starIdx = 0; starIdx < 3; starIdx++)
                 {
                     // Flames mark only fully filled stars.
-                    starsFlames[astr].gameObject.SetActive(starFillLevel[astr] == 1f);
+                    starsFlames[starIdx].gameObject.SetActive(starFillLevel[starIdx] == 1f);
                 }
             }
 
@@ -407,28 +407,28 @@ public class EndOfLevel : MonoBehaviour
 
     IEnumerator ShowStars()
     {
-        float[] manaFillLevel = new float[3];
+        float[] starFillLevel = new float[3];
         // Same thresholds as FillAllValues, so skipping and watching give the same stars.
-        manaFillLevel[0] = levelStars < .5f ? 0f : (levelStars >= 1f) ? 1f : starsHalfFillLevel[0];
-        manaFillLevel[1] = levelStars < 1.5f ? 0f : (levelStars >= 2f) ? 1f : starsHalfFillLevel[1];
-        manaFillLevel[2] = levelStars < 2.5f ? 0f : (levelStars >= 3f) ? 1f : starsHalfFillLevel[2];
+        starFillLevel[0] = levelStars < .5f ? 0f : (levelStars >= 1f) ? 1f : starsHalfFillLevel[0];
+        starFillLevel[1] = levelStars < 1.5f ? 0f : (levelStars >= 2f) ? 1f : starsHalfFillLevel[1];
+        starFillLevel[2] = levelStars < 2.5f ? 0f : (levelStars >= 3f) ? 1f : starsHalfFillLevel[2];
 
         for (int starIdx = 0; starIdx < 3; starIdx++)
         {
             // Empty stars are passed over without any wait; each filled star animates for half a
             // second in turn.
-            if (manaFillLevel[starIdx] > 0f)
+            if (starFillLevel[starIdx] > 0f)
             {
                 float t = 0;
 
                 while (t < 1f)
                 {
                     t += Time.deltaTime / .5f;
-                    stars[starIdx].fillAmount = Mathf.Lerp(0f, manaFillLevel[starIdx], t);
+                    stars[starIdx].fillAmount = Mathf.Lerp(0f, starFillLevel[starIdx], t);
                     yield return null;
                 }
 
-                starsFlames[starIdx].gameObject.SetActive(manaFillLevel[starIdx] == 1f);
+                starsFlames[starIdx].gameObject.SetActive(starFillLevel[starIdx] == 1f);
             }
 
         }

@@ -4,7 +4,7 @@ public class LevelLock : MonoBehaviour
 {
     public UILabel textToChange;
 
-    public void Configure(int starsNeeded)
+    public void Configure(int manasNeeded)
     {
         if (textToChange == null)
         {
@@ -12,6 +12,6 @@ public class LevelLock : MonoBehaviour
         }
 
         // Shows the number of crystals needed to open the level.
-        textToChange.text = string.Format("{0}", starsNeeded);
+        textToChange.text = string.Format("{0}", manasNeeded);
     }
 }

@@ -32,8 +32,8 @@ public class Lever : LevelElement
 	{
 		Debug.Log("OnTriggerEnter: " + col.name);
 		// Turns the collider's layer into a bit to test against the mask.
-		int tempMask = 1 << col.gameObject.layer;
-		if ((activeByLayers.value & tempMask) != 0)
+		int layerBit = 1 << col.gameObject.layer;
+		if ((activeByLayers.value & layerBit) != 0)
 		{
 			// Fires once; only a level restart rearms it.
 			if (!activated)

@@ -640,7 +640,7 @@ public class Player : MonoBehaviour
     {
         // Only the size of the starting vertical speed is used, always downward, growing by
         // gravity each frame.
-        float acceleration = riderChar.movement.y;
+        float fallSpeed = riderChar.movement.y;
 
 
         while (!Mathf.Approximately(rider.position.y, (riderNodeOnMount.position.y)) && rider.position.y > riderNodeOnMount.position.y)
@@ -648,10 +648,10 @@ public class Player : MonoBehaviour
 
             Vector3 pos = rider.position;
             pos.x = mount.position.x;
-            pos.y += (-Mathf.Abs(acceleration)) * Time.deltaTime;
+            pos.y += (-Mathf.Abs(fallSpeed)) * Time.deltaTime;
             rider.position = pos;
             rider.rotation = Quaternion.Lerp(rider.rotation, riderNodeOnMount.rotation, 0.1f);
-            acceleration -= gravity * Time.deltaTime;
+            fallSpeed -= gravity * Time.deltaTime;
             yield return null;
         }
 

@@ -18,9 +18,9 @@ public class PointsScore : ScoreData {
 	
 	public override int CompareTo (ScoreData other) {
 		if (other is PointsScore) {
-			PointsScore pctos = (PointsScore) other;
+			PointsScore otherPoints = (PointsScore) other;
 	       	// Negated so that an ascending Sort puts higher points first, e.g. 50 before 20.
-	       	return points.CompareTo(pctos.points) * -1;
+	       	return points.CompareTo(otherPoints.points) * -1;
 		} else return base.CompareTo(other);
 	}
 	

@@ -23,8 +23,8 @@ public class SendMessageOnCollision : MonoBehaviour
 	public void OnTriggerEnter(Collider col)
 	{
 		// Each layer is one bit; layer 4 gives 16, tested against the mask.
-		int mask1 = 1 << col.gameObject.layer;
-		if((mask1 & colliderLayer.value) != 0) //10000 & 100 != 0
+		int layerBit = 1 << col.gameObject.layer;
+		if((layerBit & colliderLayer.value) != 0) //10000 & 100 != 0
 		{
 			SendMessageData(messageOnTriggerEnter, col);
 		}
@@ -32,8 +32,8 @@ public class SendMessageOnCollision : MonoBehaviour
 
 	public void OnTriggerStay(Collider col)
 	{
-		int mask1 = 1 << col.gameObject.layer;
-		if((mask1 & colliderLayer.value) != 0)
+		int layerBit = 1 << col.gameObject.layer;
+		if((layerBit & colliderLayer.value) != 0)
 		{
 			SendMessageData(messageOnTriggerStay, col);
 		}
@@ -41,8 +41,8 @@ public class SendMessageOnCollision : MonoBehaviour
 
 	public void OnTriggerExit(Collider col)
 	{
-		int mask1 = 1 << col.gameObject.layer;
-		if((mask1 & colliderLayer.value) != 0)
+		int layerBit = 1 << col.gameObject.layer;
+		if((layerBit & colliderLayer.value) != 0)
 		{
 			SendMessageData(messageOnTriggerExit, col);
 		}
@@ -50,8 +50,8 @@ public class SendMessageOnCollision : MonoBehaviour
 
 	public void OnCollisionEnter(Collision col)
 	{
-		int mask1 = 1 << col.gameObject.layer;
-		if((mask1 & colliderLayer.value) != 0)
+		int layerBit = 1 << col.gameObject.layer;
+		if((layerBit & colliderLayer.value) != 0)
 		{
 			SendMessageData(messageOnCollisionEnter, col.collider);
 		}
@@ -59,8 +59,8 @@ public class SendMessageOnCollision : MonoBehaviour
 
 	public void OnCollisionStay(Collision col)
 	{
-		int mask1 = 1 << col.gameObject.layer;
-		if((mask1 & colliderLayer.value) != 0)
+		int layerBit = 1 << col.gameObject.layer;
+		if((layerBit & colliderLayer.value) != 0)
 		{
 			SendMessageData(messageOnCollisionStay, col.collider);
 		}
@@ -68,8 +68,8 @@ public class SendMessageOnCollision : MonoBehaviour
 
 	public void OnCollisionExit(Collision col)
 	{
-		int mask1 = 1 << col.gameObject.layer;
-		if((mask1 & colliderLayer.value) != 0)
+		int layerBit = 1 << col.gameObject.layer;
+		if((layerBit & colliderLayer.value) != 0)
 		{
 			SendMessageData(messageOnCollisionExit, col.collider);
 		}

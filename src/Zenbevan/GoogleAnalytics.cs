@@ -9,7 +9,7 @@ namespace Zenbevan
 	public class GoogleAnalytics : StatisticsInterface
 	{
 		private AnalyticsBase platformImpl;
-		private string flurryId = string.Empty;
+		private string analyticsId = string.Empty;
 		
 		public GoogleAnalytics(string key)
 		{
@@ -22,7 +22,7 @@ namespace Zenbevan
 				platformImpl = new AnalyticsDummy();
 			}
 			
-			flurryId = key;
+			analyticsId = key;
 			
 			Configure();
 		}
@@ -48,7 +48,7 @@ namespace Zenbevan
 		
 		public void Configure()
 		{
-			platformImpl.Configure(flurryId);
+			platformImpl.Configure(analyticsId);
 		}
 	}
 
