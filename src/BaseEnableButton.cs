@@ -52,16 +52,8 @@ public class BaseEnableButton : BaseButton
     }
 
     /// <summary>
-    /// Method called when the button is released: a press always ends (scale back, pressed flag
-    /// cleared), even if the button was disabled while held
-    /// </summary>
-	protected override void OnReleaseButton(Vector3 position)
-    {
-        base.OnReleaseButton(position);
-    }
-
-    /// <summary>
-    /// It will only launch the button action if button is enabled
+    /// It will only launch the button action if button is enabled; a release still ends a press
+    /// (scale back, pressed flag cleared), even if the button was disabled while held
     /// </summary>
     protected override void Execute()
     {
